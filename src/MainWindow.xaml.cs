@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 using System.Linq;
 using System.Windows.Resources;
 using Microsoft.Win32;
-using MahApps.Metro.Controls.Dialogs;
 using VPN_Client_WPF.Properties;
 
 namespace VPN_Client_WPF

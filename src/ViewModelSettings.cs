@@ -69,7 +69,7 @@ namespace VPN_Client_WPF
         }
         private void CheckUpdateExecute(Window window)
         {
-            AutoUpdater.Start("https://rbsoft.org/updates/AutoUpdaterTest.xml");
+            AutoUpdater.Start(Properties.Resources.URL_UPDATE);
         }
 
         public event PropertyChangedEventHandler? PropertyChanged;
