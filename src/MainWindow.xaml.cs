@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 using System.Windows;
@@ -15,6 +16,40 @@ using VPN_Client_WPF.Properties;
 
 namespace VPN_Client_WPF
 {
+    public partial class MainWindow : MahApps.Metro.Controls.MetroWindow
+    {
+        private bool _closeRequested;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            DataContext = new VpnViewModel();
+        }
+
+        /// <summary>
+        /// PasswordBox.Password cannot be bound, so the password is handed on here.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((VpnViewModel)DataContext).UserPassword = passwordBox.Password;
+        }
+
+        /// <summary>
+        /// The window's own close is put off once and handed to CloseWindowCommand, which warns
+        /// about a tunnel still up and then closes the window.
+        /// </summary>
+        private void MetroWindow_Closing(object sender, CancelEventArgs e)
+        {
+            if (_closeRequested)
+            {
+                return;
+            }
+            _closeRequested = true;
+            e.Cancel = true;
+            Dispatcher.BeginInvoke(new Action(() => ((VpnViewModel)DataContext).CloseWindowCommand.Execute(null)));
+        }
+    }
+
     /// <summary>
     /// Holds one adapter's original DNS so forced DNS can be undone. Adapter Description is the key
     /// for WMI lookups; Name is the key for netsh.

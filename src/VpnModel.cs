@@ -44,14 +44,9 @@ namespace VPN_Client_WPF
         private ServerInfo _selectedServer;
         private int _closeApp;
         private string _url_db;
-        /// <summary>
-        /// The server list is fetched synchronously, so the constructor blocks until the web
-        /// service answers.
-        /// </summary>
         public VpnModel()
         {
             _url_db = Properties.Settings.Default.url_active;
-            ApiFetchServers();
         }
         ~VpnModel()
         {
@@ -514,10 +509,6 @@ namespace VPN_Client_WPF
             var client = new RestClient(Properties.Resources.NEW_API_URL);
             var request = new RestRequest(Properties.Resources.NEW_API_OPENVPN_SERVERS, Method.Post);
             var response = client.Execute(request);
-            // Parsing runs outside the try, so an empty or non-JSON response throws out of this
-            // method, and out of the constructor, without raising "ErrorEvent".
-            var jsonObject = JObject.Parse(response.Content);
-            var dataArray = (JArray)jsonObject["data"];
 
             List<ServerInfo> serverList = new List<ServerInfo>();
 
@@ -525,6 +516,9 @@ namespace VPN_Client_WPF
 
             try
             {
+                // An empty or non-JSON response throws here and raises "ErrorEvent" below.
+                var jsonObject = JObject.Parse(response.Content);
+                var dataArray = (JArray)jsonObject["data"];
 
                 foreach (var item in dataArray)
                 {

@@ -20,6 +20,9 @@ namespace VPN_Client_WPF
             _model.PropertyChanged += handle_ConnectChanged;
             _model.PropertyChanged += handle_ErrorHandling;
             _model.PropertyChanged += handle_BringToFront;
+            // Fetched only now that the handlers above are subscribed, so a failure can show its
+            // error dialog.
+            _model.ApiFetchServers();
         }
         private VpnModel _model;
         private int _justDisconnected=0;
@@ -418,6 +421,12 @@ namespace VPN_Client_WPF
         public ICommand CloseWindowCommand { get { return new RelayCommand(CloseWindow, CanRun); } }
         void CloseWindow()
         {
+            if (_model.IsConnected == 1)
+            {
+                WrongPassword wp = new WrongPassword("The OpenVPN connection stays active after this window closes. Open the client again and press Disconnect to end it.", 2);
+                wp.ShowDialog();
+            }
+            Application.Current.MainWindow.Close();
         }
 
         public ICommand OpenHelp { get { return new RelayCommand(OpenHelpExecute, CanRun); } }
