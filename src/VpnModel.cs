@@ -129,6 +129,47 @@ namespace VPN_Client_WPF
 
 
         /// <summary>
+        /// Logs out when logged in. Otherwise asks the API to authorize the user; on success the
+        /// user name and password are written to PATH_AUTHFILE, which OpenVPN reads through
+        /// --auth-user-pass, and on failure "ErrorEvent" is raised.
+        /// </summary>
+        public void Login()
+        {
+            if (_isLogged == 1)
+            {
+                _isLogged = 0;
+                return;
+            }
+
+            var client = new RestClient(Properties.Resources.NEW_API_URL);
+            var request = new RestRequest(Properties.Resources.NEW_API_PATH_LOGIN, Method.Post);
+            request.AddParameter("username", UserName);
+            request.AddParameter("password", GetMd5Hash(MD5.Create(), UserPassword));
+            var response = client.Execute(request);
+
+            try
+            {
+                var jsonObject = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content);
+
+                if (jsonObject.TryGetValue("status", out var status) && status == "success")
+                {
+                    File.WriteAllLines(Properties.Resources.PATH_AUTHFILE, new string[] { UserName, UserPassword });
+                    _isLogged = 1;
+                    return;
+                }
+                _errorMessage = jsonObject.TryGetValue("message", out var message) ? message : "Login failed.";
+            }
+            catch (Exception ex)
+            {
+                // A request that got no answer has no content; RestSharp tells why.
+                _errorMessage = "Login failed: " + (response.ErrorMessage ?? ex.Message);
+            }
+
+            PropertyChanged(this, new PropertyChangedEventArgs("ErrorEvent"));
+        }
+
+
+        /// <summary>
         /// Uses the same toggle order as LaunchOpenVpn but passes no --config. TCP with the SSL
         /// setting starts stunnel and writes its config.
         /// </summary>

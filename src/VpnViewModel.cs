@@ -410,6 +410,22 @@ namespace VPN_Client_WPF
             }
         }
 
+        public ICommand Login
+        {
+            get
+            {
+                return new RelayCommand(LoginExecute, CanRun);
+            }
+        }
+
+        void LoginExecute()
+        {
+            this._model.Login();
+            this.RaisePropertyChanged("LoginButtonText");
+            this.RaisePropertyChanged("EnebleLogin");
+            this.RaisePropertyChanged("ConnectButton");
+        }
+
         public ICommand Settings
         {
             get
