@@ -1,3 +1,4 @@
+using System.Reflection;
 using VPN_Client_WPF.Properties;
 using Xunit;
 
@@ -5,30 +6,33 @@ namespace VPN_Client_WPF.Tests
 {
     public class SettingsTests
     {
-        [Fact]
-        public void SettingsWindowChoicesAreSavedForTheNextLaunch()
+        [Theory]
+        [InlineData("isTCP", "settings_tcp")]
+        [InlineData("isUDP", "settings_udp")]
+        [InlineData("isDPI", "settings_dpi")]
+        [InlineData("isCustomCommands", "settings_use_custom_config")]
+        [InlineData("CustomConfig", "settings_custom_config")]
+        [InlineData("isStunnel", "settings_dpi_stunnel")]
+        [InlineData("isObfsproxy", "settings_dpi_obfsproxy")]
+        [InlineData("isDNS", "settings_dns")]
+        [InlineData("isKill", "settings_killswitch")]
+        public void SettingsWindowChoiceIsSavedForTheNextLaunch(string choice, string setting)
         {
             ViewModelSettings settings = new ViewModelSettings();
-            int tcp = settings.isTCP;
-            int kill = settings.isKill;
-            string custom = settings.CustomConfig;
+            PropertyInfo property = typeof(ViewModelSettings).GetProperty(choice);
+            object old = property.GetValue(settings);
+            object chosen = property.PropertyType == typeof(int) ? 1 - (int)old : "verb 4\nmute 10";
             try
             {
-                settings.isTCP = 1;
-                settings.isKill = 1;
-                settings.CustomConfig = "verb 4\nmute 10";
+                property.SetValue(settings, chosen);
 
                 Settings.Default.Reload();
 
-                Assert.Equal(1, Settings.Default.settings_tcp);
-                Assert.Equal(1, Settings.Default.settings_killswitch);
-                Assert.Equal("verb 4\nmute 10", Settings.Default.settings_custom_config);
+                Assert.Equal(chosen, Settings.Default[setting]);
             }
             finally
             {
-                settings.isTCP = tcp;
-                settings.isKill = kill;
-                settings.CustomConfig = custom;
+                property.SetValue(settings, old);
             }
         }
     }
