@@ -439,7 +439,7 @@ namespace VPN_Client_WPF
         {
             if (_model.IsConnected == 1)
             {
-                WrongPassword wp = new WrongPassword("The OpenVPN connection stays active after this window closes. Open the client again and press Disconnect to end it.", 2);
+                WrongPassword wp = new WrongPassword("The OpenVPN connection stays active after this window closes.", 2);
                 wp.ShowDialog();
             }
             Application.Current.MainWindow.Close();
