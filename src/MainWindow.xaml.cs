@@ -140,7 +140,7 @@ namespace VPN_Client_WPF
             si.ArgumentList.Add("interface");
             si.ArgumentList.Add(_name_active_network);
             si.ArgumentList.Add("disable");
-            Process p = new Process();
+            using Process p = new Process();
             p.StartInfo = si;
             p.StartInfo.CreateNoWindow = true;
             p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -172,7 +172,7 @@ namespace VPN_Client_WPF
             si.ArgumentList.Add("interface");
             si.ArgumentList.Add(nic ?? "");
             si.ArgumentList.Add("enable");
-            Process p = new Process();
+            using Process p = new Process();
             p.StartInfo = si;
             p.StartInfo.CreateNoWindow = true;
             p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

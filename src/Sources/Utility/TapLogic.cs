@@ -66,7 +66,7 @@ namespace VPN_Client_WPF.Sources.Utility
                     RedirectStandardError = true
                 };
 
-                Process process = new Process { StartInfo = psi };
+                using Process process = new Process { StartInfo = psi };
                 process.Start();
                 // Output is read to the end before WaitForExit so the child cannot stall on a full
                 // redirected stdout pipe.
@@ -173,7 +173,7 @@ namespace VPN_Client_WPF.Sources.Utility
                     RedirectStandardError = true
                 };
 
-                Process process = new Process { StartInfo = psi };
+                using Process process = new Process { StartInfo = psi };
                 process.Start();
                 string output = process.StandardOutput.ReadToEnd();
                 string error = process.StandardError.ReadToEnd();
@@ -214,7 +214,7 @@ namespace VPN_Client_WPF.Sources.Utility
                     RedirectStandardError = true
                 };
 
-                Process process = new Process { StartInfo = psi };
+                using Process process = new Process { StartInfo = psi };
                 process.Start();
                 string output = process.StandardOutput.ReadToEnd();
                 string error = process.StandardError.ReadToEnd();
