@@ -222,7 +222,9 @@ namespace VPN_Client_WPF
                     }
                     else
                     {
-                        newDNSInWMI["DNSServerSearchOrder"] = newDNS.Split(',');
+                        // An adapter with a single DNS server leaves dns2 empty; the empty
+                        // entry is dropped so WMI accepts the list.
+                        newDNSInWMI["DNSServerSearchOrder"] = newDNS.Split(',', StringSplitOptions.RemoveEmptyEntries);
                     }
 
                     managementObject.InvokeMethod("SetDNSServerSearchOrder", newDNSInWMI, null);
