@@ -25,9 +25,9 @@ namespace VPN_Client_WPF.Sources.Utility
                 // text, so several adapters may be visited.
                 foreach (ManagementObject adapter in searcher.Get())
                 {
-                    // Any exception, including from this cast, ends the loop, so remaining
-                    // adapters are not checked.
-                    bool isEnabled = (bool)adapter["NetEnabled"];
+                    // A hidden or disconnected adapter reports no status; it is taken as
+                    // disabled so the loop goes on. Any other exception ends the loop.
+                    bool isEnabled = adapter["NetEnabled"] as bool? ?? false;
                     string name = adapter["NetConnectionID"] as string;
 
                     Console.WriteLine($"TAP adapter found: {name}. Enabled: {isEnabled}");
@@ -36,9 +36,7 @@ namespace VPN_Client_WPF.Sources.Utility
                     if (!isEnabled)
                     {
                         Console.WriteLine("TAP adapter is disabled. Enabling it...");
-                        // Enables by tapAdapterNewName, not by the name found, so this only
-                        // reaches an adapter already renamed by InstallAndRenameTapDriver.
-                        EnableNetworkAdapter(tapAdapterNewName);
+                        EnableNetworkAdapter(name);
                     }
                     else
                     {
@@ -198,8 +196,7 @@ namespace VPN_Client_WPF.Sources.Utility
         }
 
         /// <summary>
-        /// Renames to tapAdapterNewName, which EnsureTapAdapterEnabled later uses to enable the
-        /// adapter.
+        /// Renames to tapAdapterNewName.
         /// </summary>
         private bool RenameTapAdapter(string currentName)
         {
