@@ -82,6 +82,10 @@ namespace VPN_Client_WPF
         {
             if (e.PropertyName == "ConnectChanged")
             {
+                if (_model.IsConnected == 0)
+                {
+                    _justDisconnected = 1;
+                }
                 RaisePropertyChanged("ConnectButton");
                 RaisePropertyChanged("EnabledCombobox");
             }
