@@ -104,7 +104,7 @@ namespace VPN_Client_WPF
                     }
                     else
                     {
-                        throw new Exception($"Failed to fetch OpenVPN config: " + (jsonObject["message"] ?? "Unknown error"));
+                        throw new Exception($"Failed to fetch OpenVPN config: " + (jsonObject.TryGetValue("message", out var message) ? message : "Unknown error"));
                     }
                 }
                 else
