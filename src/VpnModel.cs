@@ -710,10 +710,10 @@ namespace VPN_Client_WPF
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
-               
+                // Reported in the log, which the "OpenOut" notice below refreshes.
+                _logDisplay += "\n" + ex.Message + "\n";
             }
 
             var e = new PropertyChangedEventArgs("OpenOut");
