@@ -355,6 +355,13 @@ namespace VPN_Client_WPF
 
             }
 
+            if (SelectedServer == null)
+            {
+                _errorMessage = "Please choose a server first.";
+                PropertyChanged(this, new PropertyChangedEventArgs("ErrorEvent"));
+                return;
+            }
+
             myProcess = new Process();
             myProcess.StartInfo.CreateNoWindow = true;
             myProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
