@@ -225,8 +225,7 @@ namespace VPN_Client_WPF
                 myProcess.StartInfo.Verb = "runas";
             }
 
-            configFileName = SelectedServer.IP.ToString().Trim();
-            configFileName = SelectedServer.IP.ToString().Trim();
+            configFileName = SelectedServer.IP.Trim();
             additionalParameters = "";
 
 
@@ -310,7 +309,6 @@ namespace VPN_Client_WPF
         public void LaunchOpenVpn()
         {
             Process myProcess;
-            string configFileName;
             string additionalParameters;
 
             additionalParameters = "";
@@ -373,9 +371,6 @@ namespace VPN_Client_WPF
             {
                 myProcess.StartInfo.Verb = "runas";
             }
-
-            configFileName = SelectedServer.IP.ToString().Trim();
-            configFileName = SelectedServer.IP.ToString().Trim();
 
             connnection_type_log = "";
             try
