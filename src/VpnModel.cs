@@ -48,10 +48,6 @@ namespace VPN_Client_WPF
         {
             _url_db = Properties.Settings.Default.url_active;
         }
-        ~VpnModel()
-        {
-
-        }
         /// <summary>
         /// Matches any process named "openvpn", whether or not this class started it.
         /// </summary>
@@ -104,7 +100,7 @@ namespace VPN_Client_WPF
                     }
                     else
                     {
-                        throw new Exception($"Failed to fetch OpenVPN config: " + (jsonObject.TryGetValue("message", out var message) ? message : "Unknown error"));
+                        throw new Exception("Failed to fetch OpenVPN config: " + (jsonObject.TryGetValue("message", out var message) ? message : "Unknown error"));
                     }
                 }
                 else
@@ -542,8 +538,7 @@ namespace VPN_Client_WPF
         public void ScreenLog(string message)
         {
             _logDisplay += message;
-            var e = new PropertyChangedEventArgs("OpenOut");
-            PropertyChanged(this, e);
+            PropertyChanged(this, new PropertyChangedEventArgs("OpenOut"));
         }
 
         public void ApiFetchServers()
@@ -652,7 +647,7 @@ namespace VPN_Client_WPF
                 return;
             }
 
-            string line = outline.Data.ToString();
+            string line = outline.Data;
 
             // SKIP EXCLUDED STRINGS
             if (line.Contains(@"Do NOT rely on ScrambleSuit for strong security!"))
@@ -718,10 +713,7 @@ namespace VPN_Client_WPF
                 _logDisplay += "\n" + ex.Message + "\n";
             }
 
-            var e = new PropertyChangedEventArgs("OpenOut");
-            PropertyChanged(this, e);
-            return;
-
+            PropertyChanged(this, new PropertyChangedEventArgs("OpenOut"));
         }
         private void handler_OpenVpnExit(object sender, EventArgs e)
         {
