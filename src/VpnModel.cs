@@ -445,17 +445,17 @@ namespace VPN_Client_WPF
             KillStunnel();
             ScreenLog("Launching SSL Tunnel...\n");
 
-            var psy = new Process();
-            psy.StartInfo.CreateNoWindow = true;
-            psy.StartInfo.UseShellExecute = false;
-            psy.StartInfo.RedirectStandardOutput = true;
-            psy.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            psy.StartInfo.FileName = Properties.Resources.PATH_VENDOR_STUNNEL;
-            psy.OutputDataReceived += new DataReceivedEventHandler(AppendOutput);
-            psy.EnableRaisingEvents = true;
-            psy.Exited += new EventHandler(handler_StunnelExit);
-            psy.Start();
-            psy.BeginOutputReadLine();
+            var process = new Process();
+            process.StartInfo.CreateNoWindow = true;
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.RedirectStandardOutput = true;
+            process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+            process.StartInfo.FileName = Properties.Resources.PATH_VENDOR_STUNNEL;
+            process.OutputDataReceived += new DataReceivedEventHandler(AppendOutput);
+            process.EnableRaisingEvents = true;
+            process.Exited += new EventHandler(handler_StunnelExit);
+            process.Start();
+            process.BeginOutputReadLine();
 
 
         }
@@ -469,19 +469,19 @@ namespace VPN_Client_WPF
             KillObfsproxy();
             ScreenLog("Launching Obfsproxy...\n");
 
-            var psy = new Process();
-            psy.StartInfo.CreateNoWindow = true;
-            psy.StartInfo.UseShellExecute = false;
-            psy.StartInfo.RedirectStandardOutput = true;
-            psy.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            psy.StartInfo.FileName = "obfs/obfsproxy.exe";
-            psy.StartInfo.Arguments = " --log-min-severity=info scramblesuit socks 127.0.0.1:"+Properties.Settings.Default.xml_obfsproxy_local_port+" ";
-            psy.StartInfo.Arguments += "--password=" + Properties.Settings.Default.xml_obfsproxy_password;
-            psy.OutputDataReceived += new DataReceivedEventHandler(AppendOutput);
-            psy.EnableRaisingEvents = true;
-            psy.Exited += new EventHandler(handler_ObfsproxyExit);
-            psy.Start();
-            psy.BeginOutputReadLine();
+            var process = new Process();
+            process.StartInfo.CreateNoWindow = true;
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.RedirectStandardOutput = true;
+            process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+            process.StartInfo.FileName = "obfs/obfsproxy.exe";
+            process.StartInfo.Arguments = " --log-min-severity=info scramblesuit socks 127.0.0.1:"+Properties.Settings.Default.xml_obfsproxy_local_port+" ";
+            process.StartInfo.Arguments += "--password=" + Properties.Settings.Default.xml_obfsproxy_password;
+            process.OutputDataReceived += new DataReceivedEventHandler(AppendOutput);
+            process.EnableRaisingEvents = true;
+            process.Exited += new EventHandler(handler_ObfsproxyExit);
+            process.Start();
+            process.BeginOutputReadLine();
 
         }
 
@@ -491,14 +491,13 @@ namespace VPN_Client_WPF
         /// </summary>
         public void BuildSSLConfig(string accept, string connect)
         {
-            string mystring = "";
+            string config = "";
 
-            mystring += "[openvpn - localhost] \nclient = yes\n";
-            mystring += "accept=" + accept + "\n";
-            mystring += "connect=" + connect + "\n";
+            config += "[openvpn - localhost] \nclient = yes\n";
+            config += "accept=" + accept + "\n";
+            config += "connect=" + connect + "\n";
 
-            string[] _string = { mystring };
-            File.WriteAllLines(Properties.Resources.PATH_CFG_STUNNEL, _string);
+            File.WriteAllLines(Properties.Resources.PATH_CFG_STUNNEL, new string[] { config });
 
         }
 
@@ -797,13 +796,13 @@ namespace VPN_Client_WPF
 
         public void KillObfsproxy()
         {
-            Process process_st = Process.GetProcessesByName("obfsproxy").FirstOrDefault();
+            Process process = Process.GetProcessesByName("obfsproxy").FirstOrDefault();
 
-            if (process_st != null)
+            if (process != null)
             {
                 try
                 {
-                    process_st.Kill();
+                    process.Kill();
                 }
                 catch { }
 
