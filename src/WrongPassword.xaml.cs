@@ -36,7 +36,7 @@ namespace VPN_Client_WPF
                 Button1.Content = "OK";
                 // Height grows by one unit per two characters using integer division, e.g. a
                 // 201-character message gives 150.108 + 100 = 250.108.
-                this.Height = 150.108 + error.Length / 2; ;
+                this.Height = 150.108 + error.Length / 2;
             }
             this.Loaded += (sender, e) =>
             {
